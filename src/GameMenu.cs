@@ -110,6 +110,7 @@ public class GameMenu : MonoBehaviour {
         if (rated)
         {
             Application.OpenURL("market://details?id=com.CydaDex.WorldsHardestGame");
+            PlayerPrefs.SetInt("rated", 1);
             _Finish.SetActive(true);
             _Rate.SetActive(false);
             _LikeOrNot.SetActive(false);

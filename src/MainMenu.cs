@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.Advertisements;
 
 public class MainMenu : MonoBehaviour {
 
@@ -98,6 +99,7 @@ public class MainMenu : MonoBehaviour {
 
     public void ShowUnityAD()
     {
+        Advertisement.Show();
     }
 
     public void Back()
