@@ -23,7 +23,7 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(string productId);
     }
 
-    public class ProductDefinition { public string id; public ProductType type; }
+    public class ProductDefinition { public string id; }
     public class Product { public ProductDefinition definition; }
     public class PurchaseEventArgs { public Product purchasedProduct; }
 
@@ -39,7 +39,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products[id] = new Product { definition = new ProductDefinition { id = id, type = type } };
+            products[id] = new Product { definition = new ProductDefinition { id = id } };
             return this;
         }
     }

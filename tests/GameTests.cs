@@ -37,12 +37,14 @@ public class GameTests
     static Vector3 At(string name) => GameObject.Find(name).transform.position;
 
     [Fact]
-    public void Start_LoadsMenuAndKeepsOneManagersObject()
+    public void Start_LoadsMenuWithDefaultsAndKeepsOneManagersObject()
     {
         Boot();
         Assert.Equal(1, Scene);
-        Assert.Equal((0, 60, 0), (QualitySettings.vSyncCount, Application.targetFrameRate, PlayerPrefs.GetInt("NoAds")));
-        Assert.True(PlayerPrefs.HasKey("NoAds"));
+        Assert.Equal((0, 60, 0), (QualitySettings.vSyncCount, Application.targetFrameRate, PlayerPrefs.GetInt("NoAds", -1)));
+        MainMenu menu = MainMenu.instance;
+        Assert.Equal((true, false, false, true), (menu._SoundIsON.activeSelf, menu._SoundIsOFF.activeSelf, menu._TouchON.activeSelf, menu._TouchOFF.activeSelf));
+        Assert.True(SoundController.instance._Music.isPlaying);
         Assert.False(GameObject.Find("PreLoad"));
         Assert.True(GameObject.Find("Managers"));
         GameObject copy = new GameObject("Copy");
@@ -66,15 +68,6 @@ public class GameTests
         Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(i => blockers.GetChild(i).gameObject.activeSelf));
         Assert.Equal((false, true, true, false), (menu._SoundIsON.activeSelf, menu._SoundIsOFF.activeSelf, menu._TouchON.activeSelf, menu._TouchOFF.activeSelf));
         Assert.False(SoundController.instance._Music.isPlaying);
-    }
-
-    [Fact]
-    public void Menu_WithNoSavedKeysShowsSoundOnTouchOff()
-    {
-        Boot();
-        MainMenu menu = MainMenu.instance;
-        Assert.Equal((true, false, false, true), (menu._SoundIsON.activeSelf, menu._SoundIsOFF.activeSelf, menu._TouchON.activeSelf, menu._TouchOFF.activeSelf));
-        Assert.True(SoundController.instance._Music.isPlaying);
     }
 
     [Fact]
