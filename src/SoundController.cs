@@ -17,14 +17,20 @@ public class SoundController : MonoBehaviour {
         instance = this;
     }
 
+    // With no saved Sound value, sound is on, as MainMenu.SoundCheck shows it.
+    bool SoundOn
+    {
+        get { return PlayerPrefs.GetInt("Sound", 1) != 0; }
+    }
+
     void Start()
     {
-        StartStopMusic(PlayerPrefs.GetInt("Sound", 1) != 0);
+        StartStopMusic(SoundOn);
     }
 
     public void PlaySound(PlaySounds sound)
     {
-        if (PlayerPrefs.GetInt("Sound", 1) == 0)
+        if (!SoundOn)
             return;
         _Effects.PlayOneShot(_Clips[(int)sound]);
     }

@@ -307,8 +307,9 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-        public static void IgnoreLayerCollision(int a, int b, bool ignore) { if (ignore) ignored.Add((Math.Min(a, b), Math.Max(a, b))); }
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignored.Contains((Math.Min(a, b), Math.Max(a, b)));
+        static (int, int) Pair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
+        public static void IgnoreLayerCollision(int a, int b, bool ignore) { if (ignore) ignored.Add(Pair(a, b)); }
+        public static bool GetIgnoreLayerCollision(int a, int b) => ignored.Contains(Pair(a, b));
     }
 
     public class Collision2D
