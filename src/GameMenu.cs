@@ -11,7 +11,7 @@ public class GameMenu : MonoBehaviour {
     private int _DeathsNumber;
 
     /// <summary>
-    /// Both branches hide the joystick, so it starts hidden whatever Control holds.
+    /// Control 1 (move toward the touch) hides the joystick; a saved Control 0 shows it.
     /// </summary>
     private void Awake()
     {
@@ -21,7 +21,10 @@ public class GameMenu : MonoBehaviour {
             {
                 _Joystick.SetActive(false);
             }
-        _Joystick.SetActive(false);
+            else
+            {
+                _Joystick.SetActive(true);
+            }
     }
 
     public void SetDeaths()
@@ -40,7 +43,7 @@ public class GameMenu : MonoBehaviour {
             _Win.SetActive(true);
         }else
         {
-            _Finish.SetActive(false);
+            _Finish.SetActive(true);
         }
     }
 

@@ -138,12 +138,13 @@ public class PlayerController : MonoBehaviour {
                 GameMenu.instance.Sound(PlaySounds.Win);
                 GameMenu.instance._Joystick.SetActive(false);
                 GameMenu.instance._PauseButton.SetActive(false);
+                return;
             }
         }
         else
             GameMenu.instance._Win.SetActive(true);
 
-        // Runs after every branch, so in scene 4 with rated set to 1 the win sound plays twice.
+        // Runs after every branch but the rated scene-4 one, which has done this itself.
         GameMenu.instance.Sound(PlaySounds.Win);
         GameMenu.instance._Joystick.SetActive(false);
         GameMenu.instance._PauseButton.SetActive(false);

@@ -122,6 +122,10 @@ public class GameTests
     public void TouchControl_SavedChoiceShowsInMenuAndMovesTowardTouch()
     {
         Boot();
+        MainMenu.instance.SetControl(0);
+        MainMenu.instance.LoadLevel(2);
+        Engine.Run(2);
+        Assert.True(GameMenu.instance._Joystick.activeSelf);
         MainMenu.instance.SetControl(1);
         MainMenu.instance.LoadLevel(1);
         Engine.Run(2);
@@ -272,6 +276,8 @@ public class GameTests
         GameMenu.instance.Win(false);
         Assert.True(GameMenu.instance._Win.activeSelf);
         Assert.Equal(1, Count("Sound Win"));
+        GameMenu.instance.Win(true);
+        Assert.True(GameMenu.instance._Finish.activeSelf);
         GameMenu.instance.LoadScene(false);
         Engine.Run(1);
         Assert.Equal(3, Scene);
