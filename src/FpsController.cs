@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FpsController : MonoBehaviour {
 
-    static FpsController playerInstance;
+    static FpsController instance;
 
     /// <summary>
     /// Also creates the NoAds key with 0, so GetNoAds has a stored value to read.
@@ -17,9 +17,9 @@ public class FpsController : MonoBehaviour {
         }
 
         // The first instance is kept across scene loads; any later copy destroys itself.
-        DontDestroyOnLoad(transform.gameObject);
-        if (playerInstance == null)
-            playerInstance = this;
+        DontDestroyOnLoad(gameObject);
+        if (instance == null)
+            instance = this;
         else
         {
             DestroyObject(gameObject);
