@@ -85,9 +85,9 @@ public class PlayerController : MonoBehaviour {
         if (other.transform.tag == "Enemy"){
 			// Followers are reset before GameOver, so they are back at their starts when the
 			// player respawns.
-			foreach (GameObject Friend in Followers)
+			foreach (GameObject follower in Followers)
 			{
-				Friend.GetComponent<Follower>().ResetPos();
+				follower.GetComponent<Follower>().ResetPos();
 			}
             GameOver();
         }
@@ -114,7 +114,7 @@ public class PlayerController : MonoBehaviour {
         else if (other.transform.tag == "Teleport")
         {
             // The exit point is the teleport's first child, and the player keeps its own z.
-            transform.position = new Vector3(other.transform.GetChild(0).transform.position.x, other.transform.GetChild(0).transform.position.y, transform.position.z);
+            transform.position = new Vector3(other.transform.GetChild(0).position.x, other.transform.GetChild(0).position.y, transform.position.z);
         }
     }
 
@@ -196,8 +196,8 @@ public class PlayerController : MonoBehaviour {
     void PickUp(GameObject other)
     {
         GameMenu.instance.Sound(PlaySounds.PickUp);
-        _Collectables.Add(other.gameObject);
-        other.transform.gameObject.SetActive(false);
+        _Collectables.Add(other);
+        other.SetActive(false);
         _Collected = _Collected + 1;
     }
 }
