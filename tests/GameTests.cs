@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of shared/JOBS.md, through the scenes as the start builds them.</summary>
+/// <summary>One test for each thing the game offers, through the scenes as the start builds them.</summary>
 public class GameTests
 {
     static GameTests() { SceneManager.sceneLoaded += Program.Build; }
