@@ -135,16 +135,12 @@ public class PlayerController : MonoBehaviour {
             else
             {
                 GameMenu.instance._Win.SetActive(true);
-                GameMenu.instance.Sound(PlaySounds.Win);
-                GameMenu.instance._Joystick.SetActive(false);
-                GameMenu.instance._PauseButton.SetActive(false);
-                return;
             }
         }
         else
             GameMenu.instance._Win.SetActive(true);
 
-        // Runs after every branch but the rated scene-4 one, which has done this itself.
+        // Runs after every branch.
         GameMenu.instance.Sound(PlaySounds.Win);
         GameMenu.instance._Joystick.SetActive(false);
         GameMenu.instance._PauseButton.SetActive(false);
